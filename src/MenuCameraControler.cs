@@ -136,7 +136,7 @@ namespace Game
             }
 
             // リセットボタン
-            if (buttonControler[KeyCode.R].KeyState == KeyState.state)
+            if (buttonControler[KeyCode.R].KeyState == KeyState.pushing)
             {
                 // Only counts while R is held. Time above 5 means it has been held past the reset
                 // threshold.
@@ -265,9 +265,9 @@ namespace Game
 
         private bool ShiftSelectRight()
         {
-            // KeyState.state is the held state, unlike pushed. Repeats move without replaying
+            // KeyState.pushing is the held state, unlike pushed. Repeats move without replaying
             // moveSE.
-            if (buttonControler[KeyCode.RightArrow].KeyState == KeyState.state)
+            if (buttonControler[KeyCode.RightArrow].KeyState == KeyState.pushing)
             {
                 Index++;
                 ShiftCameraView();
@@ -280,7 +280,7 @@ namespace Game
 
         private bool ShiftSelectLeft()
         {
-            if (buttonControler[KeyCode.LeftArrow].KeyState == KeyState.state)
+            if (buttonControler[KeyCode.LeftArrow].KeyState == KeyState.pushing)
             {
                 Index--;
                 ShiftCameraView();
