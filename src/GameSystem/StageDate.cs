@@ -12,6 +12,12 @@ namespace Game.GameSystem
         [SerializeField]
         private List<GameObject> useStone;//使う石
 
+        [SerializeField]
+        private List<Vector3> stonePoint;//石を置く位置
+
+        [SerializeField]
+        private List<int> stoneIndex;//置く石のuseStoneでの番号
+
         /// <summary>
         /// Each entry is a placement point (X) and an index into useStone (Y).
         /// </summary>
@@ -23,11 +29,20 @@ namespace Game.GameSystem
 
         public int HighestScore { get; set; }//メニューからのアクセス専用
 
+        void Awake()
+        {
+            // 設計図(stonePoint, stoneIndex)からUseStonePointを作る
+            UseStonePoint = new List<Pair<Vector3, int>>();
+            for (int i = 0; i < stonePoint.Count; i++)
+            {
+                UseStonePoint.Add(new Pair<Vector3, int>(stonePoint[i], stoneIndex[i]));
+            }
+        }
+
         // Start is called before the first frame update
         void Start()
         {
-            // UseStonePoint has no setter call in this class, so it must be filled before Start or
-            // the loop fails on null.
+            // UseStonePoint is built from the blueprint in Awake.
             foreach (var x in UseStonePoint)// ステージの設計図から合った石を召喚
             {
                 // Y must be a valid index into useStone; each stone is parented to this stage

@@ -301,6 +301,15 @@ namespace Game.Player
 
         private void Awake()
         {
+            // DeltaDisplayの輪ひとつにつき一段 (角度, 最高速度[度/秒], 加速, 減速)
+            ROLL_INFOMATION = new List<RollInfo>()
+            {
+                new RollInfo(0, 360, 10, 20),
+                new RollInfo(360, 720, 20, 20),
+                new RollInfo(720, 1080, 30, 20),
+            };
+
+            StoneStore = new Dictionary<string, int>();
         }
 
         /// <summary>
