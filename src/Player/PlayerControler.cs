@@ -993,6 +993,7 @@ namespace Game.Player
 
         public void AddDamage(DamageSendere damage, GameObject from)
         {
+            DamagePoint -= damage.Quantity;
         }
     }
 }

@@ -60,7 +60,7 @@ namespace Game.Stone
             GameSystem.IDamage iDamag = gameObject.GetComponent<GameSystem.IDamage>();
             if (iDamag != null)
             {
-                iDamag.AddDamage(new GameSystem.DamageSendere(quantity, type), gameObject);
+                iDamag.AddDamage(new GameSystem.DamageSendere(quantity, type), this.gameObject);
             }
         }
 

@@ -1,0 +1,175 @@
+using System.Linq;
+using Cinemachine;
+using Game.GameSystem;
+using Game.MeshMaker;
+using Game.Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 9 to 14: the player, driven by the mouse and buttons.</summary>
+    public class PlayerTests
+    {
+        static PlayerControler Player => Engine.Find<PlayerControler>("Player");
+
+        static float[] Rings() =>
+            GameObject.Find("Rings").transform.Cast<Transform>().Select(r => r.GetComponent<DonutMesh>().Angle).ToArray();
+
+        /// <summary>Circles the mouse a twelfth of a turn a frame.</summary>
+        static void Circle(float seconds)
+        {
+            for (int frame = 0; frame < seconds / Engine.Frame; frame++)
+            {
+                float angle = frame * 30 * Mathf.Deg2Rad;
+                Mouse(16 * Mathf.Cos(angle), 16 * Mathf.Sin(angle), Engine.Frame);
+            }
+            Mouse(0, 0, 0);
+        }
+
+        static void Mouse(float x, float y, float seconds)
+        {
+            EngineLoop.Axes["MouseX"] = x;
+            EngineLoop.Axes["MouseY"] = y;
+            Engine.Run(seconds);
+        }
+
+        static void Throw(float mouseX, float mouseY)
+        {
+            Mouse(mouseX, mouseY, 0.6f);
+            Mouse(0, 0, 0);
+            Engine.Hold(KeyCode.Mouse1, 0.3f);
+            Engine.Release(KeyCode.Mouse1);
+        }
+
+        [Fact]
+        public void CirclingTheMouseChargesTheRollFillsTheRingsAndSpinsTheBall()
+        {
+            Engine.Load("Stage1");
+            Circle(1.5f);
+
+            Assert.True(Mathf.Abs(Player.RollAngle) > 360);
+            Assert.All(Rings().Take(2), angle => Assert.NotEqual(0, angle));
+            Assert.Equal(720 * Mathf.Deg2Rad, Player.Rb.maxAngularVelocity, 4);
+            Assert.NotEqual(0, Player.Rb.angularVelocity.z);
+        }
+
+        [Fact]
+        public void TheRollLevelStepsBackDownAsTheSpinUsesTheRoll()
+        {
+            Engine.Load("Stage1");
+            Circle(1.5f);
+            Engine.Run(3);
+            Assert.True(Mathf.Abs(Player.RollAngle) < 360);
+            Assert.Equal(360 * Mathf.Deg2Rad, Player.Rb.maxAngularVelocity, 4);
+        }
+
+        [Fact]
+        public void TheRingsSplitAnAngleByWholeTurns()
+        {
+            Engine.Load("Stage1");
+            var display = GameObject.Find("Rings").GetComponent<DeltaDisplay>();
+
+            display.ChangeDispAngle(450);
+            Assert.Equal(new float[] { -270, 90, 0 }, Rings());
+            display.ChangeDispAngle(-450);
+            Assert.Equal(new float[] { 270, -90, 0 }, Rings());
+            display.ChangeDispAngle(1200);
+            Assert.Equal(new float[] { 0, 0, 360 }, Rings());
+
+            display.ChangeDispAngle(100);
+            var mesh = display.Meshes[0].MyMesh;
+            Assert.Equal(20, mesh.vertices.Length);
+            Assert.Equal(9 * 6, mesh.triangles.Length);
+        }
+
+        [Fact]
+        public void HoldingMouse0AimsWithSightsAndReleasingJumps()
+        {
+            Engine.Load("Stage1");
+            Mouse(0.3f, 1, 0.3f);
+            Mouse(0, 0, 0);
+            Engine.Hold(KeyCode.Mouse0, 0.3f);
+            Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Sight"));
+            Assert.Equal(0.2f, Time.timeScale);
+
+            Engine.Release(KeyCode.Mouse0);
+            Assert.Empty(GameObject.FindGameObjectsWithTag("Sight"));
+            Assert.Equal(1, Time.timeScale);
+            Assert.True(Player.GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(0) > 0);
+            Engine.Run(0.3f);
+            Assert.True(Player.transform.position.y > 2.5f);
+        }
+
+        [Fact]
+        public void AStraightStoneLockedOnTheEnemyDestroysIt()
+        {
+            Engine.Load("Stage1");
+            Mouse(1, 0.44f, 0.6f);
+            Mouse(0, 0, 0);
+            Engine.Hold(KeyCode.Mouse1, 0.3f);
+            Assert.Equal(GameObject.Find("Enemy").transform.position, GameObject.Find("Target").transform.position);
+            Assert.Equal(20, Engine.Find<CinemachineVirtualCamera>("AimCamera1").Priority);
+
+            Engine.Release(KeyCode.Mouse1, 0.5f);
+            Assert.Null(GameObject.Find("Enemy"));
+            Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+            Assert.True(GameObject.Find("HitVfx(Clone)").GetComponent<UnityEngine.Experimental.VFX.VisualEffect>().isPlaying);
+        }
+
+        [Fact]
+        public void TwoHomingStonesDestroyTheBlock()
+        {
+            Engine.Load("Stage2");
+            Throw(-1, 0.44f);
+            Engine.Run(1);
+            Assert.NotNull(GameObject.Find("Block"));
+            Throw(0, 0);
+            Engine.Run(1);
+            Assert.Null(GameObject.Find("Block"));
+        }
+
+        [Fact]
+        public void FallingBelowZeroRespawnsAtTheLastCheckpoint()
+        {
+            Engine.Load("Stage1");
+            Player.transform.position = new Vector3(5, -1, 0);
+            Engine.Run(Engine.Frame);
+            Assert.Equal(new Vector3(0, 1.5f, 0), Player.transform.position);
+
+            Player.transform.position = new Vector3(15, 1.5f, 0);
+            Engine.Run(0.1f);
+            Player.transform.position = new Vector3(15, -1, 0);
+            Player.Rb.velocity = new Vector3(3, -5, 0);
+            Engine.Run(Engine.Frame);
+            Assert.Equal(new Vector3(15, 2, 0), Player.transform.position);
+            Assert.Equal(Vector3.zero, Player.Rb.velocity);
+        }
+
+        [Fact]
+        public void TheFootKnowsWhenTheBallIsOnTheGround()
+        {
+            Engine.Load("Stage1");
+            Engine.Run(0.1f);
+            var foot = Engine.Find<PlayerTriggerControler>("Foot");
+            Assert.True(foot.OnGround);
+            Assert.Equal(0, foot.NormalDirection);
+
+            Player.transform.position = new Vector3(0, 10, 0);
+            Engine.Run(0.1f);
+            Assert.False(foot.OnGround);
+        }
+
+        [Fact]
+        public void DamageTakesOneLifeIconAway()
+        {
+            Engine.Load("Stage1");
+            Engine.Run(0.1f);
+            Assert.Equal(3, GameObject.Find("Life").transform.childCount);
+
+            Player.AddDamage(new DamageSendere(1, DamageType.normal), null);
+            Engine.Run(0.1f);
+            Assert.Equal(2, GameObject.Find("Life").transform.childCount);
+        }
+    }
+}
