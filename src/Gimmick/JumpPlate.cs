@@ -26,7 +26,14 @@ namespace Game.Gimmick {
         }
 
         IEnumerator BlendShape() {
-            yield return null;
+            // 100まで押し込み、10フレームかけて0に戻す
+            for (var frame = 0; frame < 10; frame++) {
+                MeshRenderer.SetBlendShapeWeight(0, 100 - 10 * frame);
+
+                yield return null;
+            }
+
+            MeshRenderer.SetBlendShapeWeight(0, 0);
         }
 
     }
