@@ -34,10 +34,16 @@ namespace Game.Tests
             Engine.Run(seconds);
         }
 
-        static void Throw(float mouseX, float mouseY)
+        /// <summary>Moves the mouse one way until the aim follows it, then stops.</summary>
+        static void Aim(float mouseX, float mouseY)
         {
             Mouse(mouseX, mouseY, 0.6f);
             Mouse(0, 0, 0);
+        }
+
+        static void Throw(float mouseX, float mouseY)
+        {
+            Aim(mouseX, mouseY);
             Engine.Hold(KeyCode.Mouse1, 0.3f);
             Engine.Release(KeyCode.Mouse1);
         }
@@ -87,8 +93,7 @@ namespace Game.Tests
         public void HoldingMouse0AimsWithSightsAndReleasingJumps()
         {
             Engine.Load("Stage1");
-            Mouse(0.3f, 1, 0.3f);
-            Mouse(0, 0, 0);
+            Aim(0.3f, 1);
             Engine.Hold(KeyCode.Mouse0, 0.3f);
             Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Sight"));
             Assert.Equal(0.2f, Time.timeScale);
@@ -105,8 +110,7 @@ namespace Game.Tests
         public void AStraightStoneLockedOnTheEnemyDestroysIt()
         {
             Engine.Load("Stage1");
-            Mouse(1, 0.44f, 0.6f);
-            Mouse(0, 0, 0);
+            Aim(1, 0.44f);
             Engine.Hold(KeyCode.Mouse1, 0.3f);
             Assert.Equal(GameObject.Find("Enemy").transform.position, GameObject.Find("Target").transform.position);
             Assert.Equal(20, Engine.Find<CinemachineVirtualCamera>("AimCamera1").Priority);

@@ -180,7 +180,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, R, Escape, F11, RightArrow, LeftArrow, KeypadEnter, Mouse0, Mouse1
+        R, Escape, F11, RightArrow, LeftArrow, KeypadEnter, Mouse0, Mouse1
     }
 
     public static class Input

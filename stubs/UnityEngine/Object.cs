@@ -27,7 +27,6 @@ namespace UnityEngine
         public static bool operator !=(Object left, Object right) => !(left == right);
         public override bool Equals(object other) => other is Object o ? this == o : (other is null && this == null);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null, null);
@@ -127,7 +126,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf { get; internal set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name)
         {
