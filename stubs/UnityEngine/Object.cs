@@ -42,7 +42,7 @@ namespace UnityEngine
         static T Clone<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
         {
             var source = original as GameObject ?? (original as Component)?.gameObject;
-            var map = new Dictionary<object, object>();
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(Component from, Component to)>();
             var copy = CloneTree(source, map, pairs);
             foreach (var (from, to) in pairs) CopyFields(from, to, map);
