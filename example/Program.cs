@@ -32,6 +32,8 @@ namespace Game.Example
                 var error = Run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
                 Console.WriteLine(error ?? Status());
             }
+            // The end of input closes the game's window.
+            if (Application.isPlaying) Application.Quit();
         }
 
         /// <summary>Carries out one command; returns a message for a wrong line.</summary>
@@ -92,7 +94,8 @@ namespace Game.Example
                     $" | life {GameObject.Find("Life").transform.childCount} | camera {(aiming ? "aim" : "play")}" +
                     $" | sights {GameObject.FindGameObjectsWithTag("Sight").Length}" +
                     $" | Enemy {(GameObject.Find("Enemy") != null ? "yes" : "no")} | Block {(GameObject.Find("Block") != null ? "yes" : "no")}" +
-                    $" | stones {GameObject.FindGameObjectsWithTag("Stone").Length}";
+                    $" | stones {GameObject.FindGameObjectsWithTag("Stone").Length}" +
+                    $" | lift {GameObject.Find("Lift").transform.position.y.ToString("0.00", CultureInfo.InvariantCulture)}";
             }
             var loading = GameObject.Find("Loading(Clone)");
             if (loading != null) status += $" | loading {loading.GetComponent<Slider>().value:0.00}";

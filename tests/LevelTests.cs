@@ -54,7 +54,7 @@ namespace Game.Tests
             Engine.Load("Stage1");
             var player = GameObject.Find("Player");
             var plate = Engine.Find<SkinnedMeshRenderer>("JumpPlate");
-            player.transform.position = new Vector3(20, 1.95f, 0);
+            player.transform.position = new Vector3(20, 1.55f, 0);
             Engine.Run(0.05f);
             Assert.InRange(player.GetComponent<Rigidbody>().velocity.y, 11, 12);
             Assert.True(plate.GetBlendShapeWeight(0) >= 80);
@@ -65,24 +65,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLiftMovesStopsReversesAndHoldsStillWhilePaused()
+        public void TheLiftCarriesTheBallMovesStopsReversesAndHoldsStillWhilePaused()
         {
             Engine.Load("Stage1");
+            var player = GameObject.Find("Player");
+            player.transform.position = new Vector3(25, 1.6f, 0);
             Engine.Run(2);
-            Assert.InRange(LiftHeight, 3.9f, 4.1f);
+            Assert.InRange(LiftHeight, 2.95f, 3.15f);
+            Assert.InRange(player.transform.position.y - LiftHeight, 0.5f, 0.6f);
 
             Engine.Send("Lift", "StopMove");
             Engine.Run(1);
-            Assert.InRange(LiftHeight, 3.9f, 4.1f);
+            Assert.InRange(LiftHeight, 2.95f, 3.15f);
 
             Engine.Send("Lift", "StartMove");
             Engine.Send("Lift", "Reverse");
             Engine.Run(1);
-            Assert.InRange(LiftHeight, 2.9f, 3.1f);
+            Assert.InRange(LiftHeight, 1.95f, 2.15f);
 
             Engine.Hold(KeyCode.Escape);
             Engine.Release(KeyCode.Escape, 1);
-            Assert.InRange(LiftHeight, 2.9f, 3.1f);
+            Assert.InRange(LiftHeight, 1.95f, 2.15f);
         }
 
         [Fact]
@@ -92,12 +95,12 @@ namespace Game.Tests
             var lift = Engine.Find<LiftMoveControler>("Lift");
             Engine.Run(5);
             Assert.Equal(4, lift.ElapsedTime);
-            Assert.Equal(6, LiftHeight, 3);
+            Assert.Equal(5.05f, LiftHeight, 3);
 
             lift.Reverse();
             Engine.Run(5);
             Assert.Equal(0, lift.ElapsedTime);
-            Assert.Equal(2, LiftHeight, 3);
+            Assert.Equal(1.05f, LiftHeight, 3);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Cinemachine;
 using Game.Example;
@@ -76,6 +77,11 @@ namespace Game.Tests
             Engine.Run(1f);
             Assert.Equal(0, GameDate.AllowStage);
             Assert.All(GameDate.StageTime, t => Assert.Equal("--:--:---", t));
+
+            // Closing the game writes the cleared data.
+            Application.Quit();
+            Application.isPlaying = true;
+            Assert.Contains("AllowStage\t0", File.ReadAllText("PlayerPrefs.txt"));
         }
 
         [Fact]

@@ -16,12 +16,12 @@ namespace Game.Tests
         static float[] Rings() =>
             GameObject.Find("Rings").transform.Cast<Transform>().Select(r => r.GetComponent<DonutMesh>().Angle).ToArray();
 
-        /// <summary>Circles the mouse a twelfth of a turn a frame.</summary>
+        /// <summary>Circles the mouse clockwise, a twelfth of a turn a frame.</summary>
         static void Circle(float seconds)
         {
             for (int frame = 0; frame < seconds / Engine.Frame; frame++)
             {
-                float angle = frame * 30 * Mathf.Deg2Rad;
+                float angle = -frame * 30 * Mathf.Deg2Rad;
                 Mouse(16 * Mathf.Cos(angle), 16 * Mathf.Sin(angle), Engine.Frame);
             }
             Mouse(0, 0, 0);
@@ -49,15 +49,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CirclingTheMouseChargesTheRollFillsTheRingsAndSpinsTheBall()
+        public void CirclingTheMouseChargesTheRollFillsTheRingsAndRollsTheBallRight()
         {
             Engine.Load("Stage1");
             Circle(1.5f);
 
-            Assert.True(Mathf.Abs(Player.RollAngle) > 360);
-            Assert.All(Rings().Take(2), angle => Assert.NotEqual(0, angle));
-            Assert.Equal(720 * Mathf.Deg2Rad, Player.Rb.maxAngularVelocity, 4);
-            Assert.NotEqual(0, Player.Rb.angularVelocity.z);
+            Assert.True(Player.RollAngle > 720);
+            Assert.Equal(0, Rings()[0]);
+            Assert.All(Rings().Skip(1), angle => Assert.NotEqual(0, angle));
+            Assert.Equal(1080 * Mathf.Deg2Rad, Player.Rb.maxAngularVelocity, 4);
+            Assert.True(Player.Rb.angularVelocity.z < 0);
+            Assert.True(Player.transform.position.x > 1);
+            Assert.Equal(1.5f, Player.transform.position.y, 2);
         }
 
         [Fact]

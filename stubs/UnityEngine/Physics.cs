@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: plain physics, no physics engine. Bodies move by their velocity,
-// axis-aligned spheres and boxes report contacts, a body that meets a static collider is pushed out
-// of it, and rays and sphere casts find the nearest collider.
+// axis-aligned spheres and boxes report contacts, a body that meets a static collider or a kinematic
+// body is pushed out of it (a ball also loses its slip there, so it rolls), and rays and sphere casts
+// find the nearest collider.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +24,8 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public float maxAngularVelocity { get; set; } = 7;
         public bool useGravity { get; set; } = true;
+        /// <summary>Moved only by its script: the physics step leaves it alone and never pushes it.</summary>
+        public bool isKinematic { get; set; }
         public float mass { get; set; } = 1;
         public RigidbodyConstraints constraints { get; set; }
 
@@ -144,7 +147,7 @@ namespace UnityEngine
         /// <summary>Moves the bodies, then sends Enter, Stay and Exit for the pairs that overlap.</summary>
         internal static void Step()
         {
-            foreach (var body in Live<Rigidbody>()) body.Step(Time.fixedDeltaTime);
+            foreach (var body in Live<Rigidbody>().Where(b => !b.isKinematic)) body.Step(Time.fixedDeltaTime);
 
             var colliders = Live<Collider>().ToList();
             var now = new Dictionary<(Collider, Collider), (bool trigger, Vector3 normal)>();
@@ -158,8 +161,9 @@ namespace UnityEngine
                     if (!Overlap(a, b, out var normal, out var depth)) continue;
 
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (!trigger && bodyB is null) PushOut(bodyA, normal, depth);
-                    if (!trigger && bodyA is null) PushOut(bodyB, -normal, depth);
+                    bool movesA = !(bodyA is null) && !bodyA.isKinematic, movesB = !(bodyB is null) && !bodyB.isKinematic;
+                    if (!trigger && movesA && !movesB) PushOut(bodyA, a, normal, depth);
+                    if (!trigger && movesB && !movesA) PushOut(bodyB, b, -normal, depth);
                     now[(a, b)] = (trigger, normal);
                 }
             }
@@ -176,11 +180,18 @@ namespace UnityEngine
             }
         }
 
-        static void PushOut(Rigidbody body, Vector3 normal, float depth)
+        static void PushOut(Rigidbody body, Collider collider, Vector3 normal, float depth)
         {
             body.transform.position += normal * depth;
             float into = Vector3.Dot(body.velocity, normal);
             if (into < 0) body.velocity -= normal * into;
+            if (!(collider is SphereCollider sphere)) return;
+
+            // A solid ball's friction takes its slip at the contact point: spin turns into rolling.
+            var slip = body.velocity + Vector3.Cross(body.angularVelocity, -normal * sphere.radius);
+            slip -= normal * Vector3.Dot(slip, normal);
+            body.velocity -= slip * (2f / 7);
+            body.angularVelocity += Vector3.Cross(normal, slip) * (5f / 7) / sphere.radius;
         }
 
         static void Send((Collider a, Collider b) pair, (bool trigger, Vector3 normal) contact, string phase)

@@ -82,6 +82,7 @@ namespace UnityEngine
         public static void Quit()
         {
             foreach (var obj in EngineLoop.Objects.ToList()) obj.SendMessage("OnApplicationQuit");
+            PlayerPrefs.Save();
             isPlaying = false;
         }
     }
