@@ -99,7 +99,7 @@ namespace Game
             buttonControler.AddCheckKey(KeyCode.RightArrow);
             buttonControler.AddCheckKey(KeyCode.LeftArrow);
             buttonControler.AddCheckKey("Submit", KeyCode.Mouse0);
-            buttonControler.AddCheckKey("Submit", KeyCode.KeypadEnter);
+            buttonControler.AddCheckKey(KeyCode.KeypadEnter); // 名前"Submit"はMouse0で使っているのでKeyCodeで見る
             buttonControler.AddCheckKey("ToFullscreen", KeyCode.F11);
             buttonControler.AddCheckKey("ToWindow", KeyCode.Escape);
 
@@ -130,8 +130,9 @@ namespace Game
 
         void Update()
         {
-            if ((buttonControler["Submit"].KeyState == KeyState.pushed)||(AllowMove == false))
+            if ((buttonControler["Submit"].KeyState == KeyState.pushed || buttonControler[KeyCode.KeypadEnter].KeyState == KeyState.pushed)&&(AllowMove == true))
             {
+                AllowMove = false; // 読み込みは一度だけ
                 StartCoroutine("LoadScene");
             }
 

@@ -60,6 +60,11 @@ namespace Game.Tests
             Assert.True(overflow > longer);
             Assert.False(overflow == ElapsedTime.OverflowTime);
             Assert.False(overflow != longer);
+
+            ElapsedTime none = null;
+            Assert.True(none == null);
+            Assert.False(longer == null);
+            Assert.True(longer != null);
         }
     }
 }

@@ -103,6 +103,18 @@ namespace Game.Tests
             Assert.Equal(1.05f, LiftHeight, 3);
         }
 
+        static int Stones => GameObject.FindGameObjectsWithTag("Stone").Length;
+
+        /// <summary>Rolls the player onto the spawner's stone and away again.</summary>
+        static void PickUpAtTheSpawner()
+        {
+            var player = GameObject.Find("Player");
+            player.transform.position = new Vector3(-3, 1.6f, 0);
+            Engine.Run(0.1f);
+            player.transform.position = new Vector3(0, 1.6f, 0);
+            Engine.Run(0.1f);
+        }
+
         [Fact]
         public void TheSpawnersStoneLiesOnTheGroundVanishesOnTouchAndIsReplacedUpToNum()
         {
@@ -111,18 +123,23 @@ namespace Game.Tests
             var stone = GameObject.FindGameObjectsWithTag("Stone")[0];
             Assert.True(Near(stone.transform.position, -3, 1.25f));
 
-            GameObject.Find("Player").transform.position = new Vector3(-3, 1.6f, 0);
-            Engine.Run(0.1f);
-            Assert.True(stone == null);
+            // Going off camera while its stone still lies there spawns none.
+            Engine.Send("Spawner", "OnBecameInvisible");
+            Assert.Equal(2, Stones);
 
+            PickUpAtTheSpawner();
+            Assert.True(stone == null);
             Engine.Send("Spawner", "OnBecameInvisible");
             Engine.Send("Spawner", "OnBecameInvisible");
-            Assert.Equal(2, GameObject.FindGameObjectsWithTag("Stone").Length);
+            Assert.Equal(2, Stones);
+
+            PickUpAtTheSpawner();
+            Engine.Send("Spawner", "OnBecameInvisible");
+            Assert.Equal(1, Stones);
 
             Scenes.Set(GameObject.Find("Spawner").GetComponent<Game.Stone.ObjectSpawn>(), "isInfinit", true);
             Engine.Send("Spawner", "OnBecameInvisible");
-            Engine.Send("Spawner", "OnBecameInvisible");
-            Assert.Equal(4, GameObject.FindGameObjectsWithTag("Stone").Length);
+            Assert.Equal(2, Stones);
         }
 
         [Fact]

@@ -68,6 +68,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void KeypadEnterStartsTheSelectedStageToo()
+        {
+            Engine.Load("MenuScene");
+            Engine.Hold(KeyCode.KeypadEnter);
+            Engine.Release(KeyCode.KeypadEnter, 1);
+            Assert.Equal("Stage1", Scenes.Get(Engine.Find<GameMaster>("GameMaster"), "NowStage"));
+        }
+
+        [Fact]
         public void HoldingRForOverFiveSecondsClearsTheSavedData()
         {
             Unlock(2, "00:10:000");

@@ -16,15 +16,21 @@ namespace Game.Tests
         static float[] Rings() =>
             GameObject.Find("Rings").transform.Cast<Transform>().Select(r => r.GetComponent<DonutMesh>().Angle).ToArray();
 
-        /// <summary>Circles the mouse clockwise, a twelfth of a turn a frame.</summary>
-        static void Circle(float seconds)
+        /// <summary>
+        /// Circles the mouse, by default clockwise a twelfth of a turn a frame, and returns the
+        /// largest roll on the way.
+        /// </summary>
+        static float Circle(float seconds, float turn = -30, float size = 16)
         {
+            float largest = 0;
             for (int frame = 0; frame < seconds / Engine.Frame; frame++)
             {
-                float angle = -frame * 30 * Mathf.Deg2Rad;
-                Mouse(16 * Mathf.Cos(angle), 16 * Mathf.Sin(angle), Engine.Frame);
+                float angle = frame * turn * Mathf.Deg2Rad;
+                Mouse(size * Mathf.Cos(angle), size * Mathf.Sin(angle), Engine.Frame);
+                largest = System.Math.Max(largest, Mathf.Abs(Player.RollAngle));
             }
             Mouse(0, 0, 0);
+            return largest;
         }
 
         static void Mouse(float x, float y, float seconds)
@@ -61,6 +67,14 @@ namespace Game.Tests
             Assert.True(Player.Rb.angularVelocity.z < 0);
             Assert.True(Player.transform.position.x > 1);
             Assert.Equal(1.5f, Player.transform.position.y, 2);
+        }
+
+        [Fact]
+        public void CirclingTheOtherWayIsCappedAtTheSameRoll()
+        {
+            Engine.Load("Stage1");
+            Assert.Equal(1080, Circle(1, 45, 64));
+            Assert.True(Player.RollAngle < 0);
         }
 
         [Fact]
@@ -107,6 +121,17 @@ namespace Game.Tests
             Assert.True(Player.GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(0) > 0);
             Engine.Run(0.3f);
             Assert.True(Player.transform.position.y > 2.5f);
+        }
+
+        [Fact]
+        public void AJumpToTheLeftIsAsNarrowAsOneToTheRight()
+        {
+            Engine.Load("Stage1");
+            Aim(-1, 0.3f);
+            Engine.Hold(KeyCode.Mouse0, 0.3f);
+            var before = Player.Rb.velocity.x;
+            Engine.Release(KeyCode.Mouse0);
+            Assert.Equal(-0.7f * 10, Player.Rb.velocity.x - before, 2);
         }
 
         [Fact]

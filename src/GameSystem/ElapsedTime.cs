@@ -145,9 +145,10 @@ namespace Game.GameSystem
 
         public ElapsedTime(int milliSecond, int second, int minutes)
         {
+            // Added, not set, so a carry from the smaller field is kept.
             this.MilliSecond = milliSecond;
-            this.Second = second;
-            this.Minutes = minutes;
+            this.Second += second;
+            this.Minutes += minutes;
             // This resets the flag, so a minutes argument over 99 yields a clamped time with
             // Overflow false.
             this.Overflow = false;
@@ -222,10 +223,15 @@ namespace Game.GameSystem
 
         /// <summary>
         /// Any overflowed operand makes both == and != false, so they are not opposites for such
-        /// times.
+        /// times. Null equals only null.
         /// </summary>
         public static bool operator ==(ElapsedTime left, ElapsedTime right)
         {
+            if (left is null || right is null)
+            {
+                return left is null && right is null;
+            }
+
             if (left.Overflow || right.Overflow)
             {
                 return false;
@@ -242,6 +248,11 @@ namespace Game.GameSystem
 
         public static bool operator !=(ElapsedTime left, ElapsedTime right)
         {
+            if (left is null || right is null)
+            {
+                return !(left is null && right is null);
+            }
+
             if (left.Overflow || right.Overflow)
             {
                 return false;

@@ -135,10 +135,14 @@ namespace Game.Player
             get => _rollAngle;
             private set
             {
-                // Only the positive side is clamped; a negative RollAngle has no lower bound here.
+                // Clamped to -MAX_ROLL_ANGLE..MAX_ROLL_ANGLE, so both directions share the cap.
                 if (value > MAX_ROLL_ANGLE)
                 {
                     _rollAngle = MAX_ROLL_ANGLE;
+                }
+                else if (value < -MAX_ROLL_ANGLE)
+                {
+                    _rollAngle = -MAX_ROLL_ANGLE;
                 }
                 else _rollAngle = value;
             }
@@ -199,9 +203,9 @@ namespace Game.Player
             get
             {
                 var cos = Mathf.Cos(AimingAngle * Mathf.Deg2Rad);
-                // Only a positive cosine is clamped, so the branch always multiplies by +1. A
-                // large negative cosine passes through unchanged.
-                if (cos > SIDE_JUMP_WHIDE_MAX)
+                // The sideways part is clamped to SIDE_JUMP_WHIDE_MAX on either side, keeping its
+                // sign.
+                if (Mathf.Abs(cos) > SIDE_JUMP_WHIDE_MAX)
                 {
                     cos = SIDE_JUMP_WHIDE_MAX * Mathf.Sign(cos);
                 }
@@ -214,7 +218,7 @@ namespace Game.Player
             get
             {
                 var cos = Mathf.Cos(AimAngle * Mathf.Deg2Rad);
-                if (cos > SIDE_JUMP_WHIDE_MAX)
+                if (Mathf.Abs(cos) > SIDE_JUMP_WHIDE_MAX)
                 {
                     cos = SIDE_JUMP_WHIDE_MAX * Mathf.Sign(cos);
                 }

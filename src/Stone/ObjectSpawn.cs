@@ -58,9 +58,11 @@ namespace Game.Stone
             if (IsFinish) return;
 
             GameObject obj = Instantiate(stone);
-            obj.transform.SetParent(this.gameObject.transform);
             // The new stone is set up as a pick-up and placed at the spawner's position.
             obj.GetComponent<StoneBehaviour>().PreparStonePut().Put(this.transform.position, Quaternion.identity);
+            // Parented after PutStoneBehaviour's Awake detaches it, so it counts as a child until
+            // it is picked up.
+            obj.transform.SetParent(this.gameObject.transform);
         }
     }
 }

@@ -30,8 +30,8 @@ namespace Game.Stone
 
         private void Awake()
         {
-            // The stone is detached at once, so a parent set after Instantiate does not stay in
-            // effect.
+            // The stone is detached at once, so a parent set before PreparStonePut does not stay
+            // in effect.
             this.transform.parent = null;
             this.Rb = this.GetComponent<Rigidbody>();
             // A Rigidbody is added when the prefab has none, so Rb is never null for subclasses.
