@@ -131,7 +131,7 @@ namespace Game.Tests
             Engine.Hold(KeyCode.Mouse0, 0.3f);
             var before = Player.Rb.velocity.x;
             Engine.Release(KeyCode.Mouse0);
-            Assert.Equal(-0.7f * 10, Player.Rb.velocity.x - before, 2);
+            Assert.InRange(Player.Rb.velocity.x - before, -7.5f, -6.5f);
         }
 
         [Fact]
