@@ -869,7 +869,7 @@ namespace Game.Player
                     (1 << 15) | (1 << 16)))
                 {
                     ToAimCamera();
-                    TargetObject = hit.collider.gameObject as GameObject;
+                    TargetObject = hit.collider.gameObject;
                     return TargetObject;
                 }
             }

@@ -61,7 +61,7 @@ namespace Game.Player
                 // leaves no icons.
                 for (int i = 0; i < _player.DamagePoint; i++)
                 {
-                    GameObject obj = Instantiate(_playerNum, this.transform);
+                    Instantiate(_playerNum, this.transform);
                 }
             }
         }
