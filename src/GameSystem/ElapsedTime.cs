@@ -127,7 +127,7 @@ namespace Game.GameSystem
         {
             get
             {
-                ElapsedTime time = new ElapsedTime(999, 59, 99);
+                ElapsedTime time = MaxTime;
                 // Adding a minute to 99 makes 100, which sets Overflow.
                 time.AddMinutesTime(1);
                 return time;
